@@ -6,7 +6,7 @@ using UnityEngine;
 public class Pack
 {
 	public enum PackState{EMPTY,STARTED,COMPLETED};		///The possible states of a pack	
-	public enum TileType{LOCKED,BLANK,EDITABLE,EDITED};	///The possible values for a tile
+	public enum TileType{LOCKED,BLANK,EDITABLE,EDITED,NOT_CLICKABLE=LOCKED};	///The possible values for a tile
 	
 	public int id;											///Pack ID
 	public int colourId;									///Pack colour
