@@ -165,7 +165,7 @@ public class LevelHandler : MonoBehaviour {
                 currentValue = currentValue + number.ToString();
             else if(number != 0){ //if the user has just selected the tile or is entering a number that's too big (0 must be the exception here)
                 int tileId = GM.instance.currentPack.getTile(currentTile);
-				numbers[tileId] = (int)TileState.EMPTY;
+				if(numberInRange(tileId)) numbers[tileId] = (int)TileState.EMPTY; //a value past the grid has no slot
 				currentValue = number.ToString();
 			}
 			
