@@ -49,12 +49,11 @@ namespace Soomla.Store
 		public LifetimeVG(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId, purchaseType) { }
 	}
 
+	/// <summary>The catalogue's currency packs are sold on the market only, which never pays, so the amount is not kept.</summary>
 	public class VirtualCurrencyPack : PurchasableVirtualItem
 	{
-		public int CurrencyAmount;
-		public string CurrencyItemId;
 		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType) { CurrencyAmount = currencyAmount; CurrencyItemId = currencyItemId; }
+			: base(name, description, itemId, purchaseType) { }
 	}
 
 	public abstract class PurchaseType { }

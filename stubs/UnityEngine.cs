@@ -455,11 +455,10 @@ namespace UnityEngine
 
 	public class Camera : Behaviour { }
 
-	/// <summary>Nothing is animated: a trigger is only kept.</summary>
+	/// <summary>Nothing is drawn, so nothing is animated.</summary>
 	public class Animator : Behaviour
 	{
-		public string lastTrigger;
-		public void SetTrigger(string trigger) => lastTrigger = trigger;
+		public void SetTrigger(string trigger) { }
 	}
 
 	public class Canvas : Behaviour
