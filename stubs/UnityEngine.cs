@@ -119,8 +119,9 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get => euler;
-			set => euler = new Vector3(value.x % 360 + (value.x < 0 ? 360 : 0), value.y % 360 + (value.y < 0 ? 360 : 0), value.z % 360 + (value.z < 0 ? 360 : 0));
+			set => euler = new Vector3(wrap(value.x), wrap(value.y), wrap(value.z));
 		}
+		static float wrap(float angle) => (angle % 360 + 360) % 360;
 		/// <summary>The parent's position plus this one's place in it (no rotation or scale).</summary>
 		public Vector3 position => (parent == null ? Vector3.zero : parent.position) + localPosition;
 		internal virtual Vector3 localPosition => Vector3.zero;
