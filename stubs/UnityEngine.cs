@@ -263,7 +263,7 @@ namespace UnityEngine
 			doomed.Clear();
 			later.Clear();
 			sceneToLoad = null;
-			UI.CanvasUpdateRegistry.rebuild();
+			UI.CanvasUpdateRegistry.rebuild();	// every element is destroyed now, so this only empties the queue
 			DG.Tweening.DOTween.KillAll();
 		}
 
