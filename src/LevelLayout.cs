@@ -118,7 +118,7 @@ public class LevelLayout : MonoBehaviour {
 			// id.
 			tileList.Add (tileContents);
 
-			if (tileContents.thisTile != null && handler != null) {
+			if (tileContents != null && tileContents.thisTile != null && handler != null) {
 				// The lambda captures this iteration's tileContents, so each button reports its
 				// own tile.
 				tileContents.thisTile.onClick.AddListener (() => handler.tileSelection (tileContents));

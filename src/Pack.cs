@@ -273,10 +273,9 @@ public class Pack
 			GM.error("Attempt to set progress failed on level "+_currentLevel);
 			return;
 		}
-		// The loop runs over the saved entries, not the level's tile count, so a saved string
-		// longer than the level indexes past the array.
+		// Saved entries past the level's tile count are ignored.
 		string[] progressStrings = _progress.Split(',');//Convert from CSV
-		for (int i=0;i<progressStrings.Length;i++)
+		for (int i=0;i<progressStrings.Length && i<progress[_currentLevel].Length;i++)
 		{
 			int val = 0;
 			// Empty entries fail to parse and restore the master value.

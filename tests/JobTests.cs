@@ -13,6 +13,7 @@ public class JobTests
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("whats new", 1);
 		PlayerPrefs.SetString("pack First Steps completed", "1^0");
+		PlayerPrefs.SetString("pack First Steps", ",,2,,,,4^");	// one entry more than the level's six tiles
 		PlayerPrefs.SetInt("store balance Hints", 7);
 		restart();
 		Assert.Equal(new[] { "First Steps", "1 / 2", "3x3" }, new[] { text("Name", "Play"), text("Solved", "Play"), text("Grid", "Play") });
@@ -42,6 +43,10 @@ public class JobTests
 		Assert.Equal(0, GM.instance.currentLevel);
 		Assert.Equal("2", text("Tile 2"));
 		Assert.Equal("6", text("Max Value"));
+		System.Action levels = Engine.scenes["levels"];
+		Engine.scenes["levels"] = () => { levels(); Object.FindObjectOfType<LevelLayout>().buttonOffPrefab = new GameObject("Plain Blank"); };
+		run("click Back", "click Level 2");
+		Assert.Equal("7", text("Tile 6"));
 	}
 
 	[Fact]

@@ -130,6 +130,9 @@ public class RuleTests
 		run("drag -800");
 		Assert.Equal(-4800f, menuPosition, 1f);
 		Assert.Equal("HELP", text("Banner"));
+		UnityEngine.Object.FindObjectOfType<UnityEngine.UI.PagedScroll>().horizontalScrollbar = null;
+		UnityEngine.Object.FindObjectOfType<MenuLayout>().scrollToPage(1, true);
+		Assert.Equal(-800f, menuPosition, 1f);
 	}
 
 	[Fact]

@@ -186,7 +186,8 @@ namespace UnityEngine.UI
 			UpdateBounds();
 			UpdatePrevData();
 			// Guards against dividing by a near-zero max.
-			m_HorizontalScrollbar.value = (max <= 0.01) ? 0: (float)pos/max;
+			if (m_HorizontalScrollbar)
+				m_HorizontalScrollbar.value = (max <= 0.01) ? 0: (float)pos/max;
 		}
 		
 		public void OnDrag(PointerEventData eventData)
