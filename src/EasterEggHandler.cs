@@ -67,7 +67,7 @@ public class EasterEggHandler : MonoBehaviour {
         }
         if (Countdown.isElapsed ("eggs")) {
             Dictionary<string, object> dict = new Dictionary<string,object>();
-            dict.Add("Never claimed", PlayerPrefs.GetInt("egg_neverClaimed", 0));
+            dict.Add("Never claimed", PlayerPrefs.GetInt("egg_neverClaimed", 1));
             Analytics.CustomEvent("Eggs", dict);
 
             if (useTestingTimer) {
@@ -164,8 +164,8 @@ public class EasterEggHandler : MonoBehaviour {
         }
 
         if (existingIndex == (int)EggStatus.READY_FOR_NEW) {
-            // As with pages, the int upper bound is excluded, so the last hotspot is never picked.
-            chosenHotSpotIndex = Random.Range (0, hotSpots.Length - 1);
+            // The int upper bound is excluded, so any hotspot can be picked.
+            chosenHotSpotIndex = Random.Range (0, hotSpots.Length);
         } else {
             chosenHotSpotIndex = existingIndex;
         }
@@ -192,7 +192,7 @@ public class EasterEggHandler : MonoBehaviour {
         // out.
         PlayerPrefs.SetInt("egg_pageIndex", chosenHotSpotIndex);
         PlayerPrefs.SetInt("egg_hotSpotIndex", chosenHotSpotPoint);
-        int chosenEasterEggPrefab = Random.Range(0, easterEggPrefabs.Length - 1);
+        int chosenEasterEggPrefab = Random.Range(0, easterEggPrefabs.Length);
 
         GM.print("Chosen page index = " + chosenHotSpotIndex + 
                     ", Chosen hotspot index = " + chosenHotSpotPoint +

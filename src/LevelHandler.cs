@@ -174,7 +174,7 @@ public class LevelHandler : MonoBehaviour {
             
 			// startNewNumber stays true until a nonzero digit lands, so a selected tile is
 			// overwritten by the first real digit rather than appended to.
-			if(textNum != 0)
+			if(number != 0 && textNum != 0)
 				startNewNumber = false;
 			
             setLink(currentTile);
@@ -214,9 +214,8 @@ public class LevelHandler : MonoBehaviour {
     }
 
 	public void clearEntry(){
-        // When cheatPos equals the array length this index is out of range, so a bin press right
-        // after the full sequence relies on cheatPos having been reset first.
-        if (cheatString[cheatPos] == "bin") { //handle cheat code
+        // After the full sequence (cheatPos equals the array length) a bin press resets it.
+        if (cheatPos < cheatString.Length && cheatString[cheatPos] == "bin") { //handle cheat code
             cheatPos++;
         } else {
             cheatPos = 0;
@@ -253,7 +252,7 @@ public class LevelHandler : MonoBehaviour {
 
 
     public void toggleLinks(){
-        if (cheatString[cheatPos] == "link") { //handle cheat code
+        if (cheatPos < cheatString.Length && cheatString[cheatPos] == "link") { //handle cheat code
             cheatPos++;
         } else {
             cheatPos = 0;

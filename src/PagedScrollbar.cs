@@ -29,10 +29,11 @@ public class PagedScrollbar : MonoBehaviour
 
 			//remove all the odl blobs
 			foreach (Transform child in transform) {
-				// Destroy is deferred to the end of the frame, so old children still count in
-				// childCount until then.
+				// Destroy is deferred to the end of the frame, so old children are detached below
+				// to keep them out of childCount and GetChild until then.
 				Destroy(child.gameObject);
 			}
+			transform.DetachChildren();
 
 			//create and initialise blobs
 			Color col= isPackBlob?GM.instance.getTheme(GM.themeColours.ButtonBackground,true):GM.instance.getTheme(GM.themeColours.GameSecondary);

@@ -115,6 +115,7 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+		public void DetachChildren() { foreach (Transform child in this) child.SetParent(null); }
 		/// <summary>Rotations are kept in 0..360, as Unity reads them back.</summary>
 		public Vector3 eulerAngles
 		{
